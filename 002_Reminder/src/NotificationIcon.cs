@@ -28,10 +28,10 @@ namespace Reminder {
             string GenTitle = "";
             string GenContent = "";
 
-            DispatcherTimer speak = new DispatcherTimer();
+            System.Windows.Forms.Timer speak = new System.Windows.Forms.Timer();
 
-            DispatcherTimer disp = new DispatcherTimer();
-            disp.Interval = new TimeSpan(0, 0, 0, 15);
+            System.Windows.Forms.Timer disp = new System.Windows.Forms.Timer();
+            disp.Interval = 15000;
             // Every 15 s this reloads data.xml under the user's bell_temp_files folder and walks
             // the children of the first Reminder element. Each child is read by position, not by
             // name. Field 0 is the title, 1 the text, 2 the day of year, 4 the repeat flag "True"
@@ -287,8 +287,8 @@ namespace Reminder {
 
 
         //TASKSXML
-            DispatcherTimer alert = new DispatcherTimer();
-            alert.Interval = new TimeSpan(0, 0, 0, 15);
+            System.Windows.Forms.Timer alert = new System.Windows.Forms.Timer();
+            alert.Interval = 15000;
             // This handler works like the reminder timer but reads datatasks.xml and its Tasks
             // element. For tasks, field 1 is the program or document to start, or the argument
             // when field 9 holds a program path. Field 9 is "NON" when field 1 is started
@@ -562,7 +562,7 @@ namespace Reminder {
 
             //END TASKSXML
 
-            speak.Interval = new TimeSpan(0, 0, 0, 1);
+            speak.Interval = 1000;
             // This is a one-shot timer. It is started by a firing reminder and stops itself after
             // one tick. SpeakAsync queues its prompts, so the title is read before the content. A
             // new synthesizer is created on each firing.
@@ -587,7 +587,7 @@ namespace Reminder {
         }
 
         /// <summary>
-        /// DispatcherTimer ticks and Windows Forms both need a single-threaded apartment thread
+        /// The Windows Forms timers and the tray icon both need a single-threaded apartment thread
         /// with a message loop. Application.Run supplies that loop on this thread.
         /// </summary>
         [STAThread]
@@ -628,8 +628,8 @@ namespace Reminder {
         /// </summary>
         private void menuAboutClick(object sender, EventArgs e) {
 
-            DispatcherTimer disp = new DispatcherTimer();
-            disp.Interval = new TimeSpan(0, 0, 0, 1);
+            System.Windows.Forms.Timer disp = new System.Windows.Forms.Timer();
+            disp.Interval = 1000;
             // The one-second one-shot timer defers the launch out of the menu click handler. Stop
             // keeps it from starting the program again each second.
             disp.Tick += delegate
@@ -663,8 +663,8 @@ namespace Reminder {
           /// </summary>
           private void IconDoubleClick(object sender, EventArgs e)
         {
-            DispatcherTimer disp = new DispatcherTimer();
-            disp.Interval = new TimeSpan(0, 0, 0, 1);
+            System.Windows.Forms.Timer disp = new System.Windows.Forms.Timer();
+            disp.Interval = 1000;
             disp.Tick += delegate
             {
                 System.Diagnostics.Process.Start("C:/Spec_Bell_Assistant/Bell.exe");
