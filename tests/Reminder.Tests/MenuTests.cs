@@ -16,11 +16,12 @@ namespace Reminder.Tests
             return null;
         }
 
-        static void RunIcon(Action<NotificationIcon> start, Func<bool> step, int seconds, out bool endedByItself)
+        // Runs the real NotificationIcon under the loop as Main does; start gets it at the first poll.
+        static bool RunIcon(Action<NotificationIcon> start, Func<bool> step, int seconds)
         {
             NotificationIcon icon = null;
             int polls = 0;
-            endedByItself = Tray.Run(() =>
+            return Tray.Run(() =>
             {
                 icon = new NotificationIcon();
                 Application.Run();
@@ -37,12 +38,11 @@ namespace Reminder.Tests
         {
             Tray.NewWorkingDirectory();
             const string log = "/Spec_Bell_Assistant/Bell.log";
-            string stand_in = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/Bell.exe"));
-            Tray.Shell("rm -rf /Spec_Bell_Assistant && mkdir -p /Spec_Bell_Assistant && cp " + stand_in + " /Spec_Bell_Assistant/");
+            string standIn = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/Bell.exe"));
+            Tray.Shell("mkdir -p /Spec_Bell_Assistant && cp " + standIn + " /Spec_Bell_Assistant/ && rm -f " + log);
             try
             {
                 NotificationIcon clicked = null;
-                bool ended;
                 RunIcon(icon =>
                 {
                     clicked = icon;
@@ -56,7 +56,7 @@ namespace Reminder.Tests
                         clicked = null;
                     }
                     return File.Exists(log) && File.ReadAllLines(log).Length == 2;
-                }, 20, out ended);
+                }, 20);
 
                 string[] lines = File.ReadAllLines(log);
                 Assert.Equal(2, lines.Length);
@@ -77,8 +77,7 @@ namespace Reminder.Tests
                 Tray.Item("Tea", "Drink tea", Tray.Today, "", "False", "Anytime", "", Tray.Year, 0, "Everyday", 0, 0));
             NotificationIcon target = null;
             int state = 0;
-            bool endedByItself;
-            RunIcon(icon => { target = icon; }, () =>
+            bool endedByItself = RunIcon(icon => { target = icon; }, () =>
             {
                 var boxes = Tray.Boxes();
                 if (state == 0 || state == 3)
@@ -97,7 +96,7 @@ namespace Reminder.Tests
                     state++;
                 }
                 return false;
-            }, 40, out endedByItself);
+            }, 40);
 
             Assert.Equal(5, state);
             Assert.True(endedByItself, "Yes did not end the loop");
