@@ -172,13 +172,15 @@ namespace Reminder.Tests
         }
 
         // The timers that a run's NotificationIcon started would tick on in the next run on this
-        // thread: stop every Windows Forms timer that Mono's X11 driver holds for it.
+        // thread: stop every Windows Forms timer that Mono's X11 driver holds for it, and those
+        // started on a thread without a loop (a second Main), which it hands to the next loop.
         static void StopTimers()
         {
             Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
             var queue = ((Hashtable)x11.GetField("MessageQueues", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))[Thread.CurrentThread];
             var timers = (ArrayList)queue.GetType().GetField("timer_list", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(queue);
-            foreach (System.Windows.Forms.Timer timer in timers.ToArray())
+            var unattached = (ArrayList)x11.GetField("unattached_timer_list", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            foreach (System.Windows.Forms.Timer timer in timers.ToArray().Concat(unattached.ToArray()))
                 timer.Stop();
         }
 
