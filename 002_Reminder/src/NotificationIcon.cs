@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using System.Xml;
+using System.Linq;
 using System.IO;
 using System.Speech;
 using System.Speech.Synthesis;
@@ -38,11 +39,12 @@ namespace Reminder {
             // or "False", 5 "Anytime" or a timed marker, 7 the year, 8 the last day fired and 9
             // the weekday filter. Changing the element order in the file breaks every index below.
             disp.Tick += delegate {
+                FileStream f = null;
                 try
                 {
                     // FileMode.Open throws when the file is absent. The outer catch then skips the
                     // whole tick, and the check is retried 15 s later.
-                    FileStream f = new FileStream("C:\\Users\\" + System.Environment.UserName + "\\bell_temp_files\\data.xml", System.IO.FileMode.Open);
+                    f = new FileStream("C:\\Users\\" + System.Environment.UserName + "\\bell_temp_files\\data.xml", System.IO.FileMode.Open);
 
                     XmlDocument xmldoc = new XmlDocument();
                     xmldoc.Load(f);
@@ -53,7 +55,7 @@ namespace Reminder {
                     int daynow = DateTime.Today.DayOfYear;
                     int yearnow = DateTime.Today.Year;
 
-                    foreach (XmlNode individual in childrenlist)
+                    foreach (XmlNode individual in childrenlist.Cast<XmlNode>().ToList())
                     {
                         // A non-numeric day or year, or fewer child elements than the highest
                         // index read, throws and abandons the rest of this tick without saving.
@@ -68,11 +70,13 @@ namespace Reminder {
                         {
                             if (repeatornot == "True")
                             {
-                                // Repeating items are pulled forward to today's day number here.
+                                // Repeating items are pulled forward to today's day number here,
+                                // and a past year to this year.
                                 // The local day still holds the old value, so the day == daynow
                                 // test below fails on this tick. The item can fire from the next
                                 // tick (15 s later), once the saved file has been reloaded.
                                 individual.ChildNodes.Item(2).InnerText = Convert.ToString(daynow);   
+                                individual.ChildNodes.Item(7).InnerText = Convert.ToString(Math.Max(year, yearnow));
                             }
                         }
 
@@ -279,7 +283,12 @@ namespace Reminder {
                     }
                 }
                 catch(Exception) { }
-                
+                // An empty list or an item that throws never reaches the close in the loop.
+                finally
+                {
+                    if (f != null)
+                        f.Close();
+                }
 
             };
             disp.Start();
@@ -296,9 +305,10 @@ namespace Reminder {
             // minute.
             alert.Tick += delegate
             {
+                FileStream f = null;
                 try
                 {
-                    FileStream f = new FileStream("C:\\Users\\" + System.Environment.UserName + "\\bell_temp_files\\datatasks.xml", System.IO.FileMode.Open);
+                    f = new FileStream("C:\\Users\\" + System.Environment.UserName + "\\bell_temp_files\\datatasks.xml", System.IO.FileMode.Open);
 
                     XmlDocument xmldoc = new XmlDocument();
                     xmldoc.Load(f);
@@ -308,7 +318,7 @@ namespace Reminder {
                     int daynow = DateTime.Today.DayOfYear;
                     int yearnow = DateTime.Today.Year;
 
-                    foreach (XmlNode individual in childrenlist)
+                    foreach (XmlNode individual in childrenlist.Cast<XmlNode>().ToList())
                     {
                         int day = Convert.ToInt32(individual.ChildNodes.Item(2).InnerText);
                         int year = Convert.ToInt32(individual.ChildNodes.Item(7).InnerText);
@@ -321,6 +331,7 @@ namespace Reminder {
                             if (repeatornot == "True")
                             {
                                 individual.ChildNodes.Item(2).InnerText = Convert.ToString(daynow);
+                                individual.ChildNodes.Item(7).InnerText = Convert.ToString(Math.Max(year, yearnow));
                             }
                         }
 
@@ -554,7 +565,11 @@ namespace Reminder {
                         xmldoc.Save("C:\\Users\\" + System.Environment.UserName + "\\bell_temp_files\\datatasks.xml");
                     }
                 }catch(Exception) { }
-                
+                finally
+                {
+                    if (f != null)
+                        f.Close();
+                }
 
             };
             alert.Start();
@@ -564,11 +579,11 @@ namespace Reminder {
 
             speak.Interval = 1000;
             // This is a one-shot timer. It is started by a firing reminder and stops itself after
-            // one tick. SpeakAsync queues its prompts, so the title is read before the content. A
-            // new synthesizer is created on each firing.
+            // one tick. SpeakAsync queues its prompts, so the title is read before the content. One
+            // synthesizer serves every firing.
+            SpeechSynthesizer s = new SpeechSynthesizer();
             speak.Tick += delegate
             {
-                SpeechSynthesizer s = new SpeechSynthesizer();
                 s.SpeakAsync(GenTitle);
                 s.SpeakAsync(GenContent);
                 speak.Stop();
@@ -623,8 +638,8 @@ namespace Reminder {
 
        
         /// <summary>
-        /// The assistant is launched from a fixed path. A missing file throws from this tick
-        /// handler, because nothing here catches the exception.
+        /// The assistant is launched from a fixed path. A missing file is ignored, and the timer
+        /// still stops.
         /// </summary>
         private void menuAboutClick(object sender, EventArgs e) {
 
@@ -634,7 +649,11 @@ namespace Reminder {
             // keeps it from starting the program again each second.
             disp.Tick += delegate
             {
-                System.Diagnostics.Process.Start("C:/Spec_Bell_Assistant/Bell.exe");
+                try
+                {
+                    System.Diagnostics.Process.Start("C:/Spec_Bell_Assistant/Bell.exe");
+                }
+                catch (Exception) { }
 
                 disp.Stop();
 
@@ -667,7 +686,11 @@ namespace Reminder {
             disp.Interval = 1000;
             disp.Tick += delegate
             {
-                System.Diagnostics.Process.Start("C:/Spec_Bell_Assistant/Bell.exe");
+                try
+                {
+                    System.Diagnostics.Process.Start("C:/Spec_Bell_Assistant/Bell.exe");
+                }
+                catch (Exception) { }
 
                 disp.Stop();
 

@@ -39,16 +39,23 @@ namespace Reminder.Tests
             Tray.NewWorkingDirectory();
             const string log = "/Spec_Bell_Assistant/Bell.log";
             string standIn = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/Bell.exe"));
-            Tray.Shell("mkdir -p /Spec_Bell_Assistant && cp " + standIn + " /Spec_Bell_Assistant/ && rm -f " + log);
+            Tray.Shell("rm -rf /Spec_Bell_Assistant");
             try
             {
                 NotificationIcon clicked = null;
+                var watch = System.Diagnostics.Stopwatch.StartNew();
                 RunIcon(icon =>
                 {
                     clicked = icon;
+                    // Not installed yet: the failed start must leave the tray running.
                     Item(icon, "Open Bell").PerformClick();
                 }, () =>
                 {
+                    if (!Directory.Exists("/Spec_Bell_Assistant") && watch.Elapsed.TotalSeconds > 3)
+                    {
+                        Tray.Shell("mkdir -p /Spec_Bell_Assistant && cp " + standIn + " /Spec_Bell_Assistant/");
+                        Item(clicked, "Open Bell").PerformClick();
+                    }
                     if (File.Exists(log) && File.ReadAllLines(log).Length == 1 && clicked != null)
                     {
                         typeof(NotificationIcon).GetMethod("IconDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -56,7 +63,7 @@ namespace Reminder.Tests
                         clicked = null;
                     }
                     return File.Exists(log) && File.ReadAllLines(log).Length == 2;
-                }, 20);
+                }, 25);
 
                 string[] lines = File.ReadAllLines(log);
                 Assert.Equal(2, lines.Length);

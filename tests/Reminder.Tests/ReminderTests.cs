@@ -21,8 +21,9 @@ namespace Reminder.Tests
             Tray.Write("data.xml", "Reminder",
                 Tray.Item("Timed", "Stand up", Tray.Today, "", "True", "Timed", "", Tray.Year, 0, "Everyday", now.Hour, now.Minute),
                 Tray.Item("Weekly", "Not today", Tray.Today, "", "True", "Anytime", "", Tray.Year, 0, otherDay, 0, 0),
+                // A repeating item last moved on in a past year is brought to today and fires.
+                Tray.Item("Yearly", "Stretch", Tray.Today - 1, "", "True", "Anytime", "", Tray.Year - 1, 0, "Everyday", 0, 0),
                 Tray.Item("Tea", "Drink tea", Tray.Today, "", "False", "Anytime", "", Tray.Year, 0, "Everyday", 0, 0),
-                // Removing an item ends the tick's walk of the list, so the past item comes last.
                 Tray.Item("Past", "Long gone", Tray.Today, "", "False", "Anytime", "", Tray.Year - 1, 0, "Everyday", 0, 0));
 
             var shown = new List<string>();
@@ -56,8 +57,8 @@ namespace Reminder.Tests
                 Console.SetOut(console);
             }
 
-            Assert.Equal(new[] { "Timed|Stand up", "Tea|Drink tea" }, shown);
-            Assert.Equal(new[] { "Timed", "Stand up", "Tea", "Drink tea" },
+            Assert.Equal(new[] { "Timed|Stand up", "Tea|Drink tea", "Yearly|Stretch" }, shown);
+            Assert.Equal(new[] { "Timed", "Stand up", "Tea", "Drink tea", "Yearly", "Stretch" },
                 spoken.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
             // The repeating item was recorded and moved to the next day when it fired.
             Assert.Equal(Tray.Today.ToString(), timedWhenTeaShown[8]);
@@ -65,8 +66,31 @@ namespace Reminder.Tests
             // Tea was shown and then removed; the past one-off was removed unshown; the item of
             // another weekday stays, not fired.
             var left = Tray.Read("data.xml", "Reminder");
-            Assert.Equal(new[] { "Timed", "Weekly" }, left.Select(i => i[0]));
+            Assert.Equal(new[] { "Timed", "Weekly", "Yearly" }, left.Select(i => i[0]));
             Assert.Equal("0", left[1][8]);
+        }
+
+        [Fact]
+        public void AnEmptyListLeavesTheFileFreeForLaterTicks()
+        {
+            Tray.NewWorkingDirectory();
+            Tray.Write("data.xml", "Reminder");
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            bool written = false;
+            Func<bool> recorded = () => written && Tray.Read("data.xml", "Reminder").Any(i => i[8] == Tray.Today.ToString());
+            Tray.Run(Tray.Main, () =>
+            {
+                if (!written && watch.Elapsed.TotalSeconds > 17)
+                {
+                    Tray.Write("data.xml", "Reminder",
+                        Tray.Item("Tea", "Drink tea", Tray.Today, "", "False", "Anytime", "", Tray.Year, 0, "Everyday", 0, 0));
+                    written = true;
+                }
+                foreach (var box in Tray.Boxes())
+                    box.Close();
+                return recorded();
+            }, 40);
+            Assert.True(recorded(), "the reminder written after an empty list was not shown");
         }
     }
 }

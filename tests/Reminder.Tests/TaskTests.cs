@@ -15,12 +15,14 @@ namespace Reminder.Tests
             string script = Path.Combine(dir, "task.sh");
             File.WriteAllText(script, "#!/bin/sh\ntouch task-ran\n");
             Tray.Shell("chmod +x " + script);
+            // The first tick finds no reminders file and an empty task list; the program keeps
+            // running and the task file stays free to be written.
+            Tray.Write("datatasks.xml", "Tasks");
             var watch = Stopwatch.StartNew();
             bool written = false;
 
             Tray.Run(Tray.Main, () =>
             {
-                // Neither data file exists for the first tick; the program keeps running.
                 if (!written && watch.Elapsed.TotalSeconds > 17)
                 {
                     Tray.Write("datatasks.xml", "Tasks",
