@@ -103,8 +103,8 @@ namespace Reminder {
                                                 // GenTitle and GenContent are locals captured by
                                                 // both this handler and the speak handler. The speak
                                                 // tick reads whatever was assigned last.
-                                                GenTitle = individual.ChildNodes.Item(0).InnerText.ToString();
-                                                GenContent = individual.ChildNodes.Item(1).InnerText.ToString();
+                                                GenTitle = individual.ChildNodes.Item(0).InnerText;
+                                                GenContent = individual.ChildNodes.Item(1).InnerText;
                                                 // Speech runs from the one-second speak timer, not
                                                 // inline. MessageBox.Show below blocks this handler
                                                 // until it is dismissed, and the modal loop keeps
@@ -124,8 +124,8 @@ namespace Reminder {
                                         }
                                         else if (repeatornot == "False")
                                         {
-                                            GenTitle = individual.ChildNodes.Item(0).InnerText.ToString();
-                                            GenContent = individual.ChildNodes.Item(1).InnerText.ToString();
+                                            GenTitle = individual.ChildNodes.Item(0).InnerText;
+                                            GenContent = individual.ChildNodes.Item(1).InnerText;
                                             speak.Start();
                                             notifyIcon.BalloonTipIcon = ToolTipIcon.Info;
                                             notifyIcon.BalloonTipTitle = GenTitle;
@@ -146,7 +146,7 @@ namespace Reminder {
                                         {
                                             // Leap year has 366 days, so the wrap limit is 366
                                             // here and 365 in the branch below.
-                                            if (DateTime.IsLeapYear((DateTime.Now).Year))
+                                            if (DateTime.IsLeapYear(DateTime.Now.Year))
                                             {
                                                 if ((day + 1) > 366)
                                                 {
@@ -196,8 +196,8 @@ namespace Reminder {
                                                 {
                                                     if (individual.ChildNodes.Item(9).InnerText == "Everyday" || individual.ChildNodes.Item(9).InnerText == DateTime.Now.DayOfWeek.ToString())
                                                     {
-                                                        GenTitle = individual.ChildNodes.Item(0).InnerText.ToString();
-                                                        GenContent =  individual.ChildNodes.Item(1).InnerText.ToString();
+                                                        GenTitle = individual.ChildNodes.Item(0).InnerText;
+                                                        GenContent =  individual.ChildNodes.Item(1).InnerText;
                                                         speak.Start();
                                                         notifyIcon.BalloonTipIcon = ToolTipIcon.Info;
                                                         notifyIcon.BalloonTipTitle = GenTitle;
@@ -211,8 +211,8 @@ namespace Reminder {
                                                 }
                                                 else if (repeatornot == "False")
                                                 {
-                                                    GenTitle = individual.ChildNodes.Item(0).InnerText.ToString();
-                                                    GenContent = individual.ChildNodes.Item(1).InnerText.ToString();
+                                                    GenTitle = individual.ChildNodes.Item(0).InnerText;
+                                                    GenContent = individual.ChildNodes.Item(1).InnerText;
                                                     speak.Start();
                                                     notifyIcon.BalloonTipIcon = ToolTipIcon.Info;
                                                     notifyIcon.BalloonTipTitle = GenTitle;
@@ -225,7 +225,7 @@ namespace Reminder {
 
                                                 if (repeatornot == "True")
                                                 {
-                                                    if (DateTime.IsLeapYear((DateTime.Now).Year))
+                                                    if (DateTime.IsLeapYear(DateTime.Now.Year))
                                                     {
                                                         if ((day + 1) > 366)
                                                         {
@@ -412,7 +412,7 @@ namespace Reminder {
 
                                         if (repeatornot == "True")
                                         {
-                                            if (DateTime.IsLeapYear((DateTime.Now).Year))
+                                            if (DateTime.IsLeapYear(DateTime.Now.Year))
                                             {
                                                 if ((day + 1) > 366)
                                                 {
@@ -514,7 +514,7 @@ namespace Reminder {
 
                                                 if (repeatornot == "True")
                                                 {
-                                                    if (DateTime.IsLeapYear((DateTime.Now).Year))
+                                                    if (DateTime.IsLeapYear(DateTime.Now.Year))
                                                     {
                                                         if ((day + 1) > 366)
                                                         {
