@@ -595,7 +595,7 @@ namespace Reminder {
         /// </summary>
         private MenuItem[] InitializeMenu() {
             MenuItem[] menu = new MenuItem[] {
-                new MenuItem("Open Bell", menuAboutClick),
+                new MenuItem("Open Bell", menuOpenBellClick),
                 new MenuItem("Exit", menuExitClick)
             };
             return menu;
@@ -641,7 +641,7 @@ namespace Reminder {
         /// The assistant is launched from a fixed path. A missing file is ignored, and the timer
         /// still stops.
         /// </summary>
-        private void menuAboutClick(object sender, EventArgs e) {
+        private void menuOpenBellClick(object sender, EventArgs e) {
 
             System.Windows.Forms.Timer disp = new System.Windows.Forms.Timer();
             disp.Interval = 1000;
